@@ -6,7 +6,6 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Microsoft.ConfigurationManagement.AdminConsole;
-using Microsoft.ConfigurationManagement.AdminConsole.WqlQueryEngine;
 using Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomReboot.Properties;
 
 namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomReboot

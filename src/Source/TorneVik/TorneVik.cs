@@ -728,7 +728,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
             IResultObject duplicatePackageCheck = IntegrationKitUtilities.GetPackageByName((WqlConnectionManager)connection,
                     newTaskSequencePackage["Name"].StringValue,
-                    IntegrationKitUtilities.PackageType.TASK_SEQUENCE,
+                    IntegrationKitUtilities.PackageType.TaskSequence,
                     null);
 
             if (duplicatePackageCheck != null)
