@@ -316,7 +316,9 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
         protected virtual void SetupCustomProperties()
         {
-
+            BaseRegistryKey64 = Properties.Resources.Registry_BaseRegKey;
+            RebootWmiClassName = Properties.Resources.IDK_CustomReboot;
+            DeploymentWmiClassName = Properties.Resources.OemDeployment_WmiClassName;
         }
 
         #endregion

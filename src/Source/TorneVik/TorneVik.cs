@@ -123,6 +123,9 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
         //
         protected virtual void SetupCustomProperties()
         {
+            BaseRegistryKey64 = Resources.Registry_BaseRegKey;
+            RebootWmiClassName = Resources.IDK_CustomReboot;
+            DeploymentWmiClassName = Resources.OemDeployment_WmiClassName;
         }
 
         /// <summary>
@@ -1330,7 +1333,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 FileInfo thisFile = new FileInfo(assem.Location);
                 string path = string.Empty;
 
-                path = thisFile.DirectoryName + "\\help.htm";
+                path = Path.Combine(thisFile.DirectoryName, "help.htm");
 
                 // Check if help file exists
                 if (File.Exists(path) == true)
