@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.ConfigurationManagement.ManagementProvider;
+using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CustomReboot.Tests
+{
+    /// <summary>
+    /// Answers the modal dialogs that a job opens, as a user would: each answer waits until a form of its type is on
+    /// top. Message boxes are closed and their texts kept; a form left unanswered is closed after a while and noted.
+    /// </summary>
+    internal sealed class Dialogs : IDisposable
+    {
+        private readonly Timer timer = new Timer { Interval = 50 };
+        private readonly Queue<KeyValuePair<Type, Action<Form>>> answers = new Queue<KeyValuePair<Type, Action<Form>>>();
+        private Form waiting;
+        private DateTime waitingSince;
+
+        public readonly List<string> Messages = new List<string>();
+
+        public Dialogs()
+        {
+            timer.Tick += OnTick;
+            timer.Start();
+        }
+
+        public Dialogs Answer<T>(Action<T> answer) where T : Form
+        {
+            answers.Enqueue(new KeyValuePair<Type, Action<Form>>(typeof(T), form => answer((T)form)));
+            return this;
+        }
+
+        private void OnTick(object sender, EventArgs e)
+        {
+            Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+            if (top == null)
+            {
+                return;
+            }
+            if (top.GetType().Name == "MessageBoxForm")
+            {
+                Messages.Add((string)Site.Field<object>(top, "msgbox_text"));
+                top.Close();
+            }
+            else if (answers.Count > 0 && answers.Peek().Key == top.GetType())
+            {
+                // answered after the tick, so that the timer ticks on in the dialogs that the answer opens
+                Action<Form> answer = answers.Dequeue().Value;
+                top.BeginInvoke((MethodInvoker)(() => answer(top)));
+            }
+            else if (top != waiting)
+            {
+                waiting = top;
+                waitingSince = DateTime.Now;
+            }
+            else if (DateTime.Now - waitingSince > TimeSpan.FromSeconds(10))
+            {
+                Messages.Add("unanswered: " + top.GetType().Name);
+                top.Close();
+            }
+        }
+
+        public void Dispose()
+        {
+            timer.Dispose();
+        }
+    }
+
+    /// <summary>A copy of the tests' small site, connected as the console host connects it, with the install settings written.</summary>
+    internal static class Site
+    {
+        public static readonly string Directory = Path.GetDirectoryName(typeof(Site).Assembly.Location);
+
+        public static WqlConnectionManager Connect()
+        {
+            ConsoleHost.Program.InstallSettings(Directory);
+            string file = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.Copy(Path.Combine(Directory, "site.xml"), file);
+            WqlConnectionManager connection = new WqlConnectionManager();
+            connection.Connect(file);
+            return connection;
+        }
+
+        /// <summary>The site as its file holds it now.</summary>
+        public static WqlConnectionManager Reload(WqlConnectionManager connection)
+        {
+            WqlConnectionManager reloaded = new WqlConnectionManager();
+            reloaded.Connect((string)typeof(WqlConnectionManager).GetField("siteFile", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connection));
+            return reloaded;
+        }
+
+        public static List<IResultObject> Query(WqlConnectionManager connection, string query)
+        {
+            return connection.ExecuteQuery(query).Cast<IResultObject>().ToList();
+        }
+
+        public static IResultObject Sequence(WqlConnectionManager connection, IResultObject package)
+        {
+            return connection.ExecuteMethod("SMS_TaskSequencePackage", "GetSequence",
+                new Dictionary<string, object> { { "TaskSequencePackage", package } }).GetSingleItem("TaskSequence");
+        }
+
+        /// <summary>Adds a task sequence package holding the merge template, its reboot steps on the given package.</summary>
+        public static string AddRebootSequence(WqlConnectionManager connection, string name, string rebootPackageId)
+        {
+            IResultObject package = connection.CreateInstance("SMS_TaskSequencePackage");
+            package["Name"].StringValue = name;
+            string xml = File.ReadAllText(Path.Combine(Directory, "RebootMergeTemplate.xml")).Replace("XXX00001", rebootPackageId);
+            IResultObject sequence = connection.ExecuteMethod("SMS_TaskSequencePackage", "ImportSequence",
+                new Dictionary<string, object> { { "SequenceXml", xml } }).GetSingleItem("TaskSequence");
+            connection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence",
+                new Dictionary<string, object> { { "TaskSequencePackage", package }, { "TaskSequence", sequence } });
+            return package["PackageID"].StringValue;
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return (T)field.GetValue(owner);
+                }
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        public static void Click(object owner, string buttonField)
+        {
+            Field<Button>(owner, buttonField).PerformClick();
+        }
+
+        public static void ClickLink(object owner, string linkField)
+        {
+            LinkLabel link = Field<LinkLabel>(owner, linkField);
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+        }
+    }
+}
