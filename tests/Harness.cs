@@ -79,6 +79,10 @@ namespace CustomReboot.Tests
 
         public static WqlConnectionManager Connect()
         {
+            // Mono's WebBrowser engine stops whenever a browser is finalized, also under a browser being made: the
+            // browsers of the tests before are finalized now, not while this one runs
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             ConsoleHost.Program.InstallSettings(Directory);
             string file = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N") + ".xml");
             File.Copy(Path.Combine(Directory, "site.xml"), file);

@@ -78,5 +78,148 @@ namespace CustomReboot.Tests
             }
             Assert.Single(Site.Query(Site.Reload(connection), "SELECT * FROM SMS_TaskSequencePackage"));
         }
+
+        [Fact]
+        public void AnotherRebootStepInsertsGroupBeforeLastGroup()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            string packageId = Site.AddRebootSequence(connection, "Rebooting", "T0100006");
+            using (Dialogs dialogs = new Dialogs().Answer<ApplyDialog>(d => Site.Click(d, "buttonOk")))
+            {
+                Host.OpenEditor(connection, packageId, null).Dispose();
+                Assert.Empty(dialogs.Messages);
+            }
+
+            connection = Site.Reload(connection);
+            IResultObject sequence = Site.Sequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]);
+            List<IResultObject> groups = sequence.GetArrayItems("Steps");
+            Assert.Equal(new[] { "Step 1", "Deploy Operating System", "Step 3", "Step 4" }, Names(sequence));
+            Assert.Equal(new[] { "1", "2", "3", "4" }, groups.Select(g => g.GetSingleItem("Condition").GetArrayItems("Operands")[0]["Value"].StringValue));
+            IResultObject newStep = Assert.Single(groups[2].GetArrayItems("Steps"));
+            Assert.Equal(Host.RebootWmiClassName, newStep.ObjectClass);
+            Assert.Equal("T0100006", newStep["PackageID"].StringValue);
+            Assert.Equal("Reset Reboot Step", Assert.Single(groups[3].GetArrayItems("Steps"))["Name"].StringValue);
+        }
+
+        [Fact]
+        public void EditRebootStepAppliesItsProperties()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            string packageId = Site.AddRebootSequence(connection, "Rebooting", "");
+            using (Dialogs dialogs = new Dialogs().Answer<TaskSequenceEditorDialog>(editor =>
+            {
+                CustomRebootAction page = (CustomRebootAction)((TabControl)editor.Controls[0]).TabPages[0].Controls[0];
+                Assert.Equal("Reset Reboot Step", Site.Field<TextBox>(page, "textBoxName").Text);
+                Assert.Equal("Reset the reboot step variable", Site.Field<CheckBox>(page, "cbSetRebootStep").Text);
+                Site.Field<TextBox>(page, "textBoxAccount").Text = @"TEST\deploy";
+                Site.Field<TextBox>(page, "textBoxPwd1").Text = "secret";
+                Site.Field<TextBox>(page, "textBoxPwd2").Text = "secret";
+                editor.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            }))
+            {
+                Assert.Equal(DialogResult.OK, Host.OpenEditor(connection, packageId, "Reset Reboot Step").ShowDialog());
+                Assert.Empty(dialogs.Messages);
+            }
+
+            connection = Site.Reload(connection);
+            IResultObject step = Site.Sequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0])
+                .GetArrayItems("Steps")[2].GetArrayItems("Steps")[0];
+            Assert.Equal(@"TEST\deploy", step["UserAccount"].StringValue);
+            Assert.Equal("secret", step["UserPassword"].StringValue);
+            Assert.Equal("Reset", step["StepType"].StringValue);
+            Assert.Equal("T0100006", step["PackageID"].StringValue);
+        }
+
+        [Theory]
+        [InlineData("deploy", "secret", "secret")]
+        [InlineData(@"TEST\deploy", "secret", "other")]
+        [InlineData(@"TEST\deploy", " ", " ")]
+        public void EditRebootStepRefusesInvalidAccount(string account, string password1, string password2)
+        {
+            WqlConnectionManager connection = Site.Connect();
+            string packageId = Site.AddRebootSequence(connection, "Rebooting", "T0100006");
+            string before = Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]["Sequence"].StringValue;
+            using (Dialogs dialogs = new Dialogs()
+                .Answer<TaskSequenceEditorDialog>(editor =>
+                {
+                    CustomRebootAction page = (CustomRebootAction)((TabControl)editor.Controls[0]).TabPages[0].Controls[0];
+                    Site.Field<TextBox>(page, "textBoxAccount").Text = account;
+                    Site.Field<TextBox>(page, "textBoxPwd1").Text = password1;
+                    Site.Field<TextBox>(page, "textBoxPwd2").Text = password2;
+                    editor.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                })
+                .Answer<TaskSequenceEditorDialog>(editor => editor.CancelButton.PerformClick()))
+            {
+                Assert.Equal(DialogResult.Cancel, Host.OpenEditor(connection, packageId, "Reset Reboot Step").ShowDialog());
+                Assert.Equal(new[] { "Some fields are not valid. Enter a name, an account in the form Domain\\User and matching passwords." }, dialogs.Messages);
+            }
+            Assert.Equal(before, Site.Query(Site.Reload(connection), "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]["Sequence"].StringValue);
+        }
+
+        [Fact]
+        public void HelpLinksAndButtonShowTheirHelp()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            string packageId = Site.AddRebootSequence(connection, "Rebooting", "T0100006");
+            List<string> titles = new List<string>();
+            using (Dialogs dialogs = new Dialogs()
+                .Answer<FileViewer>(viewer => { titles.Add(viewer.Text); viewer.Close(); })
+                .Answer<CreateTaskSequenceDialog>(dialog => Site.Click(dialog, "btnHelp"))
+                .Answer<FileViewer>(viewer => { titles.Add(viewer.Text); viewer.Close(); })
+                .Answer<CreateTaskSequenceDialog>(dialog => Site.Click(dialog, "btnCancel")))
+            {
+                CustomRebootAction page = (CustomRebootAction)((TabControl)Host.OpenEditor(connection, packageId, "Reset Reboot Step").Controls[0]).TabPages[0].Controls[0];
+                Site.ClickLink(page, "linkHelp");
+                Site.ClickLink(page, "linkUserAccountHelp");
+                Assert.Equal(DialogResult.Cancel, Host.OpenCreateDialog(connection, null).ShowDialog());
+                Assert.Equal(new[] { "Help", "Create Task Sequence Help" }, titles);
+                Assert.StartsWith("The account must be a domain account", Assert.Single(dialogs.Messages));
+            }
+        }
+
+        [Fact]
+        public void OptionsPageIsTitledOptions()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            string packageId = Site.AddRebootSequence(connection, "Rebooting", "T0100006");
+            TaskSequenceEditorDialog editor = Host.OpenEditor(connection, packageId, "Reset Reboot Step");
+            Assert.Equal("Options", ((TabControl)editor.Controls[0]).TabPages[1].Text);
+        }
+
+        [Fact]
+        public void CreateFromConsoleMakesTaskSequenceInFolder()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            using (Dialogs dialogs = new Dialogs()
+                .Answer<CreateTaskSequenceDialog>(d =>
+                {
+                    FillCreateDialog(d);
+                    Site.Field<ComboBox>(d, "cmbOSPackage").SelectedItem = "Windows Server Image";
+                    Site.Field<ComboBox>(d, "cmbSysprepPackage").SelectedItem = "Windows Sysprep Files";
+                    Site.Field<TextBox>(d, "txtTaskSequenceName").Text = "Web Servers";
+                    Site.Click(d, "btnCreate");
+                })
+                .Answer<FileViewer>(d => Site.Click(d, "buttonOk")))
+            {
+                Assert.Equal(DialogResult.OK, Host.OpenCreateDialog(connection, 7).ShowDialog());
+                Assert.Empty(dialogs.Messages);
+            }
+
+            connection = Site.Reload(connection);
+            IResultObject package = NewTaskSequencePackage(connection);
+            Assert.StartsWith("Web Servers - T01", package["Name"].StringValue);
+            Assert.Equal("T0100001", package["BootImageID"].StringValue);
+            Assert.Equal(360, package["Duration"].IntegerValue);
+            IResultObject sequence = Site.Sequence(connection, package);
+            Assert.Equal(new[] { "Step 1", "Deploy Operating System", "Step 3" }, Names(sequence));
+            List<IResultObject> groups = sequence.GetArrayItems("Steps");
+            Assert.Equal("cm01.test.local", groups[0].GetArrayItems("Steps")[0]["SiteServer"].StringValue);
+            IResultObject apply = groups[1].GetArrayItems("Steps")[0];
+            Assert.Equal(new[] { "Apply Operating System Image", "Local Config", "Custom Reboot" }, Names(groups[1]));
+            Assert.Equal("T0100002", apply["ImagePackageID"].StringValue);
+            Assert.Equal("T0100004", apply["ConfigFilePackage"].StringValue);
+            Assert.DoesNotContain("XXX0000", package["Sequence"].StringValue);
+            Assert.Single(Site.Query(connection, "SELECT * FROM SMS_ObjectContainerItem WHERE ContainerNodeID = 7 AND InstanceKey = '" + package["PackageID"].StringValue + "'"));
+        }
     }
 }
