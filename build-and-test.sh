@@ -16,8 +16,9 @@ dotnet build tests/CustomReboot.Tests.csproj -nologo -v q
 
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 cd tests/bin/Debug/net48
+rm -f results.xml
 status=0
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" CustomReboot.Tests.dll -noshadow -xml results.xml || status=$?
+xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" CustomReboot.Tests.dll -appdomains denied -xml results.xml || status=$?
 python3 -c '
 import xml.etree.ElementTree as ET
 a = ET.parse("results.xml").getroot().find("assembly")

@@ -148,19 +148,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 {
                     XmlElement property = site.CreateElement("property");
                     property.SetAttribute("name", name);
-                    string value = i[name].StringValue;
-                    property.InnerText = value;
-                    if (value.StartsWith("<"))
-                    {
-                        try
-                        {
-                            property.InnerXml = value;
-                        }
-                        catch (XmlException)
-                        {
-                            property.InnerText = value;
-                        }
-                    }
+                    property.InnerText = i[name].StringValue;
                     element.AppendChild(property);
                 }
                 root.AppendChild(element);

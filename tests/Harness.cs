@@ -19,6 +19,7 @@ namespace CustomReboot.Tests
     {
         private readonly Timer timer = new Timer { Interval = 50 };
         private readonly Queue<KeyValuePair<Type, Action<Form>>> answers = new Queue<KeyValuePair<Type, Action<Form>>>();
+        private readonly HashSet<Form> seen = new HashSet<Form>();
         private Form waiting;
         private DateTime waitingSince;
 
@@ -43,6 +44,7 @@ namespace CustomReboot.Tests
             {
                 return;
             }
+            seen.Add(top);
             if (top.GetType().Name == "MessageBoxForm")
             {
                 Messages.Add((string)Site.Field<object>(top, "msgbox_text"));
@@ -66,9 +68,14 @@ namespace CustomReboot.Tests
             }
         }
 
+        /// <summary>Disposes the dialogs too, so that no finalizer of theirs runs in a later test.</summary>
         public void Dispose()
         {
             timer.Dispose();
+            foreach (Form form in seen)
+            {
+                form.Dispose();
+            }
         }
     }
 

@@ -71,10 +71,12 @@ namespace CustomReboot.Tests
                 .Answer<ApplyDialog>(d => Site.Click(d, "buttonCancel"))
                 .Answer<ApplyDialog>(d => Site.Click(d, "buttonOk")))
             {
-                TaskSequenceEditorDialog editor = Host.OpenEditor(connection, "T0100008", null);
-                CustomRebootAction page = (CustomRebootAction)((TabControl)editor.Controls[0]).TabPages[0].Controls[0];
-                Assert.True(page.PropertyManager.PropertyList.ContainsKey("AlreadySetGroups"));
-                Assert.False(page.PropertyManager["AlreadySetGroups"].BooleanValue);
+                using (TaskSequenceEditorDialog editor = Host.OpenEditor(connection, "T0100008", null))
+                {
+                    CustomRebootAction page = (CustomRebootAction)((TabControl)editor.Controls[0]).TabPages[0].Controls[0];
+                    Assert.True(page.PropertyManager.PropertyList.ContainsKey("AlreadySetGroups"));
+                    Assert.False(page.PropertyManager["AlreadySetGroups"].BooleanValue);
+                }
             }
             Assert.Single(Site.Query(Site.Reload(connection), "SELECT * FROM SMS_TaskSequencePackage"));
         }
@@ -168,9 +170,12 @@ namespace CustomReboot.Tests
                 .Answer<FileViewer>(viewer => { titles.Add(viewer.Text); viewer.Close(); })
                 .Answer<CreateTaskSequenceDialog>(dialog => Site.Click(dialog, "btnCancel")))
             {
-                CustomRebootAction page = (CustomRebootAction)((TabControl)Host.OpenEditor(connection, packageId, "Reset Reboot Step").Controls[0]).TabPages[0].Controls[0];
-                Site.ClickLink(page, "linkHelp");
-                Site.ClickLink(page, "linkUserAccountHelp");
+                using (TaskSequenceEditorDialog editor = Host.OpenEditor(connection, packageId, "Reset Reboot Step"))
+                {
+                    CustomRebootAction page = (CustomRebootAction)((TabControl)editor.Controls[0]).TabPages[0].Controls[0];
+                    Site.ClickLink(page, "linkHelp");
+                    Site.ClickLink(page, "linkUserAccountHelp");
+                }
                 Assert.Equal(DialogResult.Cancel, Host.OpenCreateDialog(connection, null).ShowDialog());
                 Assert.Equal(new[] { "Help", "Create Task Sequence Help" }, titles);
                 Assert.StartsWith("The account must be a domain account", Assert.Single(dialogs.Messages));
@@ -182,8 +187,10 @@ namespace CustomReboot.Tests
         {
             WqlConnectionManager connection = Site.Connect();
             string packageId = Site.AddRebootSequence(connection, "Rebooting", "T0100006");
-            TaskSequenceEditorDialog editor = Host.OpenEditor(connection, packageId, "Reset Reboot Step");
-            Assert.Equal("Options", ((TabControl)editor.Controls[0]).TabPages[1].Text);
+            using (TaskSequenceEditorDialog editor = Host.OpenEditor(connection, packageId, "Reset Reboot Step"))
+            {
+                Assert.Equal("Options", ((TabControl)editor.Controls[0]).TabPages[1].Text);
+            }
         }
 
         [Fact]
