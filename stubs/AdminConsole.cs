@@ -1,6 +1,5 @@
 // Stand-in for the ConfigMgr admin console's extension types (Microsoft.ConfigurationManagement.AdminConsole):
 // the data that the console hands to a page or dialog it creates. Plain replacement written from this project's callers.
-using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.ConfigurationManagement.AdminConsole.TaskSequenceEditor;
@@ -35,17 +34,14 @@ namespace Microsoft.ConfigurationManagement.AdminConsole
     /// <summary>A dialog that the console opens from one of its nodes.</summary>
     public class SmsCustomDialog : Form
     {
-        /// <summary>The objects that the console refreshes when the dialog calls InvokeUpdateDelegate.</summary>
-        public List<KeyValuePair<IResultObject, PropertyDataUpdateAction>> RefreshResultObjects { get; } = new List<KeyValuePair<IResultObject, PropertyDataUpdateAction>>();
-
         public virtual bool Initialize(Assembly assembly, SmsFormData formData, SmsPageData pageData)
         {
             return true;
         }
 
+        // The stand-in console has no views of the site to refresh.
         public void AddRefreshResultObject(IResultObject resultObject, PropertyDataUpdateAction action)
         {
-            RefreshResultObjects.Add(new KeyValuePair<IResultObject, PropertyDataUpdateAction>(resultObject, action));
         }
 
         public void InvokeUpdateDelegate()

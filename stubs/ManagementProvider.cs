@@ -58,7 +58,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider
         }
     }
 
-    public class ResultObject : IResultObject
+    internal class ResultObject : IResultObject
     {
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private readonly WqlQueryEngine.WqlConnectionManager site;

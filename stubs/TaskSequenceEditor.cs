@@ -40,8 +40,6 @@ namespace Microsoft.ConfigurationManagement.AdminConsole.TaskSequenceEditor
 
         public TaskSequenceEditorNode ParentNode { get; private set; }
 
-        public bool Dirty { get; private set; }
-
         /// <summary>The editor applies the page when OK or Apply is pressed.</summary>
         public bool Apply()
         {
@@ -58,9 +56,9 @@ namespace Microsoft.ConfigurationManagement.AdminConsole.TaskSequenceEditor
             return true;
         }
 
+        // The stand-in editor has no Apply button to enable.
         protected void SetDirtyFlag(bool dirty)
         {
-            Dirty = dirty;
         }
     }
 

@@ -84,6 +84,8 @@ namespace CustomReboot.Tests
     {
         public static readonly string Directory = Path.GetDirectoryName(typeof(Site).Assembly.Location);
 
+        private static string siteFile;
+
         public static WqlConnectionManager Connect()
         {
             // Mono's WebBrowser engine stops whenever a browser is finalized, also under a browser being made: the
@@ -91,19 +93,17 @@ namespace CustomReboot.Tests
             GC.Collect();
             GC.WaitForPendingFinalizers();
             ConsoleHost.Program.InstallSettings(Directory);
-            string file = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N") + ".xml");
-            File.Copy(Path.Combine(Directory, "site.xml"), file);
-            WqlConnectionManager connection = new WqlConnectionManager();
-            connection.Connect(file);
-            return connection;
+            siteFile = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.Copy(Path.Combine(Directory, "site.xml"), siteFile);
+            return Reload();
         }
 
         /// <summary>The site as its file holds it now.</summary>
-        public static WqlConnectionManager Reload(WqlConnectionManager connection)
+        public static WqlConnectionManager Reload()
         {
-            WqlConnectionManager reloaded = new WqlConnectionManager();
-            reloaded.Connect((string)typeof(WqlConnectionManager).GetField("siteFile", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connection));
-            return reloaded;
+            WqlConnectionManager connection = new WqlConnectionManager();
+            connection.Connect(siteFile);
+            return connection;
         }
 
         public static List<IResultObject> Query(WqlConnectionManager connection, string query)

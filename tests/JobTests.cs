@@ -45,7 +45,7 @@ namespace CustomReboot.Tests
                 Assert.Empty(dialogs.Messages);
             }
 
-            connection = Site.Reload(connection);
+            connection = Site.Reload();
             IResultObject package = NewTaskSequencePackage(connection);
             Assert.Equal("Custom Reboot Task Sequence - " + package["PackageID"].StringValue, package["Name"].StringValue);
             Assert.Equal("T0100001", package["BootImageID"].StringValue);
@@ -78,7 +78,7 @@ namespace CustomReboot.Tests
                     Assert.False(page.PropertyManager["AlreadySetGroups"].BooleanValue);
                 }
             }
-            Assert.Single(Site.Query(Site.Reload(connection), "SELECT * FROM SMS_TaskSequencePackage"));
+            Assert.Single(Site.Query(Site.Reload(), "SELECT * FROM SMS_TaskSequencePackage"));
         }
 
         [Fact]
@@ -92,7 +92,7 @@ namespace CustomReboot.Tests
                 Assert.Empty(dialogs.Messages);
             }
 
-            connection = Site.Reload(connection);
+            connection = Site.Reload();
             IResultObject sequence = Site.Sequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]);
             List<IResultObject> groups = sequence.GetArrayItems("Steps");
             Assert.Equal(new[] { "Step 1", "Deploy Operating System", "Step 3", "Step 4" }, Names(sequence));
@@ -123,7 +123,7 @@ namespace CustomReboot.Tests
                 Assert.Empty(dialogs.Messages);
             }
 
-            connection = Site.Reload(connection);
+            connection = Site.Reload();
             IResultObject step = Site.Sequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0])
                 .GetArrayItems("Steps")[2].GetArrayItems("Steps")[0];
             Assert.Equal(@"TEST\deploy", step["UserAccount"].StringValue);
@@ -155,7 +155,7 @@ namespace CustomReboot.Tests
                 Assert.Equal(DialogResult.Cancel, Host.OpenEditor(connection, packageId, "Reset Reboot Step").ShowDialog());
                 Assert.Equal(new[] { "Some fields are not valid. Enter a name, an account in the form Domain\\User and matching passwords." }, dialogs.Messages);
             }
-            Assert.Equal(before, Site.Query(Site.Reload(connection), "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]["Sequence"].StringValue);
+            Assert.Equal(before, Site.Query(Site.Reload(), "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]["Sequence"].StringValue);
         }
 
         [Fact]
@@ -212,7 +212,7 @@ namespace CustomReboot.Tests
                 Assert.Empty(dialogs.Messages);
             }
 
-            connection = Site.Reload(connection);
+            connection = Site.Reload();
             IResultObject package = NewTaskSequencePackage(connection);
             Assert.StartsWith("Web Servers - T01", package["Name"].StringValue);
             Assert.Equal("T0100001", package["BootImageID"].StringValue);
