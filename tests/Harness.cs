@@ -111,12 +111,6 @@ namespace CustomReboot.Tests
             return connection.ExecuteQuery(query).Cast<IResultObject>().ToList();
         }
 
-        public static IResultObject Sequence(WqlConnectionManager connection, IResultObject package)
-        {
-            return connection.ExecuteMethod("SMS_TaskSequencePackage", "GetSequence",
-                new Dictionary<string, object> { { "TaskSequencePackage", package } }).GetSingleItem("TaskSequence");
-        }
-
         /// <summary>Adds a task sequence package holding the merge template, its reboot steps on the given package.</summary>
         public static string AddRebootSequence(WqlConnectionManager connection, string name, string rebootPackageId)
         {

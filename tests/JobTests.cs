@@ -49,7 +49,7 @@ namespace CustomReboot.Tests
             IResultObject package = NewTaskSequencePackage(connection);
             Assert.Equal("Custom Reboot Task Sequence - " + package["PackageID"].StringValue, package["Name"].StringValue);
             Assert.Equal("T0100001", package["BootImageID"].StringValue);
-            IResultObject sequence = Site.Sequence(connection, package);
+            IResultObject sequence = Host.GetSequence(connection, package);
             Assert.Equal(new[] { "Step 1", "Deploy Operating System", "Step 3" }, Names(sequence));
             Assert.Equal(new[] { "Apply Operating System Image", "Local Config", "Install Updates", "Custom Reboot" }, Names(sequence.GetArrayItems("Steps")[1]));
             string xml = package["Sequence"].StringValue;
@@ -93,7 +93,7 @@ namespace CustomReboot.Tests
             }
 
             connection = Site.Reload();
-            IResultObject sequence = Site.Sequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]);
+            IResultObject sequence = Host.GetSequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0]);
             List<IResultObject> groups = sequence.GetArrayItems("Steps");
             Assert.Equal(new[] { "Step 1", "Deploy Operating System", "Step 3", "Step 4" }, Names(sequence));
             Assert.Equal(new[] { "1", "2", "3", "4" }, groups.Select(g => g.GetSingleItem("Condition").GetArrayItems("Operands")[0]["Value"].StringValue));
@@ -124,7 +124,7 @@ namespace CustomReboot.Tests
             }
 
             connection = Site.Reload();
-            IResultObject step = Site.Sequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0])
+            IResultObject step = Host.GetSequence(connection, Site.Query(connection, "SELECT * FROM SMS_TaskSequencePackage WHERE PackageID = '" + packageId + "'")[0])
                 .GetArrayItems("Steps")[2].GetArrayItems("Steps")[0];
             Assert.Equal(@"TEST\deploy", step["UserAccount"].StringValue);
             Assert.Equal("secret", step["UserPassword"].StringValue);
@@ -217,7 +217,7 @@ namespace CustomReboot.Tests
             Assert.StartsWith("Web Servers - T01", package["Name"].StringValue);
             Assert.Equal("T0100001", package["BootImageID"].StringValue);
             Assert.Equal(360, package["Duration"].IntegerValue);
-            IResultObject sequence = Site.Sequence(connection, package);
+            IResultObject sequence = Host.GetSequence(connection, package);
             Assert.Equal(new[] { "Step 1", "Deploy Operating System", "Step 3" }, Names(sequence));
             List<IResultObject> groups = sequence.GetArrayItems("Steps");
             Assert.Equal("cm01.test.local", groups[0].GetArrayItems("Steps")[0]["SiteServer"].StringValue);

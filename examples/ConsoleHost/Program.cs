@@ -137,7 +137,7 @@ namespace ConsoleHost
             throw new ArgumentException("No task sequence package " + packageId + " in the site");
         }
 
-        private static IResultObject GetSequence(WqlConnectionManager connection, IResultObject package)
+        public static IResultObject GetSequence(WqlConnectionManager connection, IResultObject package)
         {
             return connection.ExecuteMethod("SMS_TaskSequencePackage", "GetSequence",
                 new Dictionary<string, object> { { "TaskSequencePackage", package } }).GetSingleItem("TaskSequence");
