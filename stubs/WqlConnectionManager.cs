@@ -83,14 +83,10 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
             switch (methodName)
             {
                 case "ImportSequence":
-                    XmlDocument doc = new XmlDocument();
-                    doc.LoadXml((string)inParams["SequenceXml"]);
-                    outParams.SetSingleItem("TaskSequence", TaskSequenceXml.Import((XmlElement)doc.SelectSingleNode("//sequence")));
+                    outParams.SetSingleItem("TaskSequence", ImportSequence((string)inParams["SequenceXml"]));
                     break;
                 case "GetSequence":
-                    IResultObject package = (IResultObject)inParams["TaskSequencePackage"];
-                    outParams.SetSingleItem("TaskSequence", (IResultObject)ExecuteMethod(className, "ImportSequence",
-                        new Dictionary<string, object> { { "SequenceXml", package["Sequence"].StringValue } }).GetSingleItem("TaskSequence"));
+                    outParams.SetSingleItem("TaskSequence", ImportSequence(((IResultObject)inParams["TaskSequencePackage"])["Sequence"].StringValue));
                     break;
                 case "SetSequence":
                     IResultObject target = (IResultObject)inParams["TaskSequencePackage"];
@@ -105,6 +101,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     throw new SmsException("Method not supported: " + className + "." + methodName);
             }
             return outParams;
+        }
+
+        private static IResultObject ImportSequence(string sequenceXml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(sequenceXml);
+            return TaskSequenceXml.Import((XmlElement)doc.SelectSingleNode("//sequence"));
         }
 
         private static bool IsOfClass(IResultObject instance, string className)

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
+using Microsoft.ConfigurationManagement.IntegrationDevelopmentKit;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 
@@ -114,13 +116,11 @@ namespace CustomReboot.Tests
         /// <summary>Adds a task sequence package holding the merge template, its reboot steps on the given package.</summary>
         public static string AddRebootSequence(WqlConnectionManager connection, string name, string rebootPackageId)
         {
-            IResultObject package = connection.CreateInstance("SMS_TaskSequencePackage");
+            IResultObject package = IntegrationKitUtilities.CreateTaskSequencePackage(connection);
             package["Name"].StringValue = name;
-            string xml = File.ReadAllText(Path.Combine(Directory, "RebootMergeTemplate.xml")).Replace("XXX00001", rebootPackageId);
-            IResultObject sequence = connection.ExecuteMethod("SMS_TaskSequencePackage", "ImportSequence",
-                new Dictionary<string, object> { { "SequenceXml", xml } }).GetSingleItem("TaskSequence");
-            connection.ExecuteMethod("SMS_TaskSequencePackage", "SetSequence",
-                new Dictionary<string, object> { { "TaskSequencePackage", package }, { "TaskSequence", sequence } });
+            XmlDocument template = new XmlDocument();
+            template.LoadXml(File.ReadAllText(Path.Combine(Directory, "RebootMergeTemplate.xml")).Replace("XXX00001", rebootPackageId));
+            IntegrationKitUtilities.SaveTaskSequenceToPackage(connection, IntegrationKitUtilities.CreateTaskSequenceFromXml(connection, template), package);
             return package["PackageID"].StringValue;
         }
 
