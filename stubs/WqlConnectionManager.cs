@@ -1,7 +1,8 @@
 // Stand-in for the ConfigMgr site server's SMS Provider (WMI), reached through the SDK's WqlConnectionManager.
 // The site is a file: an XML list of instances with the site's server name and code. Plain replacement for this
-// project's callers: WQL "SELECT * FROM Class [WHERE Prop = value [AND ...]]", instances saved back on Put, and the
-// task sequence methods of SMS_TaskSequencePackage (ImportSequence, GetSequence, SetSequence, ExportXml).
+// project's callers: WQL "SELECT * FROM Class [WHERE Prop = value [AND ...]]", GetInstance of an object path,
+// instances saved back on Put, and the task sequence methods of SMS_TaskSequencePackage (ImportSequence, GetSequence,
+// SetSequence, ExportXml).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,7 +15,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
     public class WqlConnectionManager : ConnectionManagerBase
     {
         private static readonly Regex QueryPattern = new Regex(@"^\s*SELECT\s+\*\s+FROM\s+(\w+)(?:\s+WHERE\s+(.+?))?\s*$", RegexOptions.IgnoreCase);
-        private static readonly Regex ConditionPattern = new Regex(@"^\s*(\w+)\s*=\s*(?:'((?:[^']|'')*)'|(\S+))\s*$");
+        private static readonly Regex ConditionPattern = new Regex(@"^\s*(\w+)\s*=\s*(?:'((?:[^'\\]|\\.)*)'|(\S+))\s*$");
 
         private readonly List<ResultObject> instances = new List<ResultObject>();
         private string siteFile;
@@ -65,7 +66,7 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     {
                         throw new SmsException("Condition not supported: " + condition);
                     }
-                    string value = c.Groups[2].Success ? c.Groups[2].Value.Replace("''", "'") : c.Groups[3].Value;
+                    string value = c.Groups[2].Success ? Regex.Replace(c.Groups[2].Value, @"\\(.)", "$1") : c.Groups[3].Value;
                     conditions.Add(new KeyValuePair<string, string>(c.Groups[1].Value, value));
                 }
             }
@@ -89,7 +90,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     outParams.SetSingleItem("TaskSequence", ImportSequence(((IResultObject)inParams["TaskSequencePackage"])["Sequence"].StringValue));
                     break;
                 case "SetSequence":
-                    IResultObject target = (IResultObject)inParams["TaskSequencePackage"];
+                    // the package is saved as the site holds it (found by its PackageID, else new), not in the caller's object
+                    IResultObject package = (IResultObject)inParams["TaskSequencePackage"];
+                    IResultObject target = GetInstance(package.ObjectClass + ".PackageID=\"" + package["PackageID"].StringValue + "\"") ?? CreateInstance(package.ObjectClass);
+                    foreach (KeyValuePair<string, object> property in package.PropertyList.ToList())
+                    {
+                        target.PropertyList[property.Key] = property.Value;
+                    }
                     target["Sequence"].StringValue = TaskSequenceXml.Export((IResultObject)inParams["TaskSequence"]);
                     target.Put();
                     outParams["SavedTaskSequencePackagePath"].StringValue = target.ObjectClass + ".PackageID=\"" + target["PackageID"].StringValue + "\"";
@@ -101,6 +108,13 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     throw new SmsException("Method not supported: " + className + "." + methodName);
             }
             return outParams;
+        }
+
+        /// <summary>The instance at a WMI object path Class.Key="value", or null.</summary>
+        public IResultObject GetInstance(string objectPath)
+        {
+            Match path = Regex.Match(objectPath, "(\\w+)\\.(\\w+)=\"([^\"]*)\"$");
+            return instances.FirstOrDefault(i => i.ContainsObjectClass(path.Groups[1].Value) && i[path.Groups[2].Value].StringValue == path.Groups[3].Value);
         }
 
         private static IResultObject ImportSequence(string sequenceXml)

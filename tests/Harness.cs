@@ -100,6 +100,14 @@ namespace CustomReboot.Tests
             return Reload();
         }
 
+        /// <summary>Points an install setting of the given key at a new file holding the content.</summary>
+        public static void Install(string key, string setting, string content)
+        {
+            string file = Path.Combine(Path.GetTempPath(), setting + "-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(file, content);
+            Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + key, setting, file);
+        }
+
         /// <summary>The site as its file holds it now.</summary>
         public static WqlConnectionManager Reload()
         {
@@ -120,8 +128,7 @@ namespace CustomReboot.Tests
             package["Name"].StringValue = name;
             XmlDocument template = new XmlDocument();
             template.LoadXml(File.ReadAllText(Path.Combine(Directory, "RebootMergeTemplate.xml")).Replace("XXX00001", rebootPackageId));
-            IntegrationKitUtilities.SaveTaskSequenceToPackage(connection, IntegrationKitUtilities.CreateTaskSequenceFromXml(connection, template), package);
-            return package["PackageID"].StringValue;
+            return IntegrationKitUtilities.SaveTaskSequenceToPackage(connection, IntegrationKitUtilities.CreateTaskSequenceFromXml(connection, template), package)["PackageID"].StringValue;
         }
 
         public static T Field<T>(object owner, string name)
@@ -140,6 +147,11 @@ namespace CustomReboot.Tests
         public static void Click(object owner, string buttonField)
         {
             Field<Button>(owner, buttonField).PerformClick();
+        }
+
+        public static void PressEscape(Form form)
+        {
+            typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { Keys.Escape });
         }
 
         public static void ClickLink(object owner, string linkField)

@@ -14,12 +14,19 @@ namespace CustomReboot.Tests
     /// <summary>Each job run from the class that the console creates, as the example host joins it.</summary>
     public class JobTests
     {
-        private static void FillCreateDialog(CreateTaskSequenceDialog dialog)
+        internal static void FillCreateDialog(CreateTaskSequenceDialog dialog)
         {
             Site.Field<ComboBox>(dialog, "comboBoxBootImage").SelectedIndex = 1;
             Site.Field<TextBox>(dialog, "txtUserName").Text = @"TEST\deploy";
             Site.Field<TextBox>(dialog, "txtPwd1").Text = "secret";
             Site.Field<TextBox>(dialog, "txtPwd2").Text = "secret";
+        }
+
+        internal static void FillCreateDialogWithImage(CreateTaskSequenceDialog dialog)
+        {
+            FillCreateDialog(dialog);
+            Site.Field<ComboBox>(dialog, "cmbOSPackage").SelectedItem = "Windows Server Image";
+            Site.Field<ComboBox>(dialog, "cmbSysprepPackage").SelectedItem = "Windows Sysprep Files";
         }
 
         private static IResultObject NewTaskSequencePackage(WqlConnectionManager connection)
@@ -63,12 +70,14 @@ namespace CustomReboot.Tests
             Assert.Single(Site.Query(connection, "SELECT * FROM SMS_ObjectContainerItem WHERE ContainerNodeID = 7 AND InstanceKey = '" + package["PackageID"].StringValue + "'"));
         }
 
-        [Fact]
-        public void FirstRebootStepCancelledLeavesTheSiteAsItWas()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FirstRebootStepCancelledLeavesTheSiteAsItWas(bool escape)
         {
             WqlConnectionManager connection = Site.Connect();
             using (Dialogs dialogs = new Dialogs()
-                .Answer<ApplyDialog>(d => Site.Click(d, "buttonCancel"))
+                .Answer<ApplyDialog>(d => { if (escape) Site.PressEscape(d); else Site.Click(d, "buttonCancel"); })
                 .Answer<ApplyDialog>(d => Site.Click(d, "buttonOk")))
             {
                 using (TaskSequenceEditorDialog editor = Host.OpenEditor(connection, "T0100008", null))
@@ -77,6 +86,7 @@ namespace CustomReboot.Tests
                     Assert.True(page.PropertyManager.PropertyList.ContainsKey("AlreadySetGroups"));
                     Assert.False(page.PropertyManager["AlreadySetGroups"].BooleanValue);
                 }
+                Assert.Empty(dialogs.Messages);
             }
             Assert.Single(Site.Query(Site.Reload(), "SELECT * FROM SMS_TaskSequencePackage"));
         }
@@ -200,9 +210,7 @@ namespace CustomReboot.Tests
             using (Dialogs dialogs = new Dialogs()
                 .Answer<CreateTaskSequenceDialog>(d =>
                 {
-                    FillCreateDialog(d);
-                    Site.Field<ComboBox>(d, "cmbOSPackage").SelectedItem = "Windows Server Image";
-                    Site.Field<ComboBox>(d, "cmbSysprepPackage").SelectedItem = "Windows Sysprep Files";
+                    FillCreateDialogWithImage(d);
                     Site.Field<TextBox>(d, "txtTaskSequenceName").Text = "Web Servers";
                     Site.Click(d, "btnCreate");
                 })

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
@@ -7,6 +8,7 @@ using Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomReboot;
 using Microsoft.ConfigurationManagement.ManagementProvider;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Microsoft.Win32;
+using Utilities;
 using Xunit;
 using Host = ConsoleHost.Program;
 
@@ -15,6 +17,8 @@ namespace CustomReboot.Tests
     /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
     public class RuleTests
     {
+        private const string InstallKey = @"SOFTWARE\TorneVik\CustomReboot";
+
         private static XmlDocument Xml(string xml)
         {
             XmlDocument doc = new XmlDocument();
@@ -49,6 +53,16 @@ namespace CustomReboot.Tests
                 Xml("<sequence><group name='Step 1'/><group name='Deploy Operating System'><step name='Apply'/><step name='Reboot'/></group></sequence>"));
             Assert.Equal("Apply,Install Updates,Reboot", string.Join(",", merged.SelectNodes("/sequence/group[2]/step").Cast<XmlNode>().Select(n => n.Attributes["name"].Value)));
             Assert.Null(merged.SelectSingleNode("/sequence/step"));
+
+            // the sequence's partitioning takes the place of the modeled one in "Step 3", also inside a subgroup
+            sequence = Xml("<sequence><step name='Disks' type='SMS_TaskSequence_PartitionDiskAction'/></sequence>");
+            using (Dialogs dialogs = new Dialogs())
+            {
+                merged = CustomRebootUtils.MergeTaskSequencesForCustomReboot(sequence, Xml("<sequence><group name='Deploy Operating System'><step name='Reboot'/></group>"
+                    + "<group name='Step 3'><group name='Prepare'><step name='Modeled' type='SMS_TaskSequence_PartitionDiskAction'/></group></group></sequence>"));
+                Assert.Empty(dialogs.Messages);
+            }
+            Assert.Equal("Disks", merged.SelectSingleNode("/sequence/group[@name='Step 3']/group/step/@name").Value);
         }
 
         [Fact]
@@ -124,6 +138,50 @@ namespace CustomReboot.Tests
             {
                 Host.OpenEditor(connection, packageId, "Reset Reboot Step").Dispose();
                 Assert.StartsWith("The Custom Reboot package \"Missing Package\" was not found", Assert.Single(dialogs.Messages));
+            }
+        }
+
+        [Fact]
+        public void CreateKeepsTemplateStepsThatAConfigItemNames()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            Site.Install(InstallKey, "XMLConfigurationFile", File.ReadAllText(Path.Combine(Site.Directory, "CustomRebootConfig.xml")).Replace("BiosConfig", "Config"));
+            using (Dialogs dialogs = new Dialogs()
+                .Answer<CreateTaskSequenceDialog>(d => { JobTests.FillCreateDialogWithImage(d); Site.Click(d, "btnCreate"); })
+                .Answer<FileViewer>(d => Site.Click(d, "buttonOk")))
+            {
+                Assert.Equal(DialogResult.OK, Host.OpenCreateDialog(connection, null).ShowDialog());
+                Assert.Empty(dialogs.Messages);
+            }
+            Assert.Contains("name=\"Local Config\"", Site.Query(Site.Reload(), "SELECT * FROM SMS_TaskSequencePackage").Last()["Sequence"].StringValue);
+        }
+
+        [Fact]
+        public void CreateStopsWhenTheTemplateDoesNotLoad()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            Site.Install(InstallKey, "RebootTaskSequenceFullTemplateWithLCSteps", "not a template");
+            using (Dialogs dialogs = new Dialogs()
+                .Answer<CreateTaskSequenceDialog>(d => { JobTests.FillCreateDialogWithImage(d); Site.Click(d, "btnCreate"); })
+                .Answer<CreateTaskSequenceDialog>(d => Site.Click(d, "btnCancel")))
+            {
+                Assert.Equal(DialogResult.Cancel, Host.OpenCreateDialog(connection, null).ShowDialog());
+                Assert.Equal("An error occurred in CreateTaskSequenceTemplate(): TemplateXml was null.", dialogs.Messages.Last());
+            }
+            Assert.Single(Site.Query(Site.Reload(), "SELECT * FROM SMS_TaskSequencePackage"));
+        }
+
+        [Fact]
+        public void MergeDialogReadsTheSettingsOfTheKeyItIsGiven()
+        {
+            WqlConnectionManager connection = Site.Connect();
+            const string otherKey = @"SOFTWARE\TorneVik\CustomRebootLab";
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + otherKey, "InstallationDirectory", Site.Directory);
+            Site.Install(otherKey, "XMLConfigurationFile", "<CustomRebootConfiguration/>");
+            using (Dialogs dialogs = new Dialogs())
+            {
+                new CreateTaskSequenceDialog(connection, Xml("<sequence/>"), otherKey, Path.Combine(Site.Directory, "RebootMergeTemplate.xml")).Dispose();
+                Assert.Equal(new[] { "Error loading hardware config items from the configuration XML file" }, dialogs.Messages);
             }
         }
 

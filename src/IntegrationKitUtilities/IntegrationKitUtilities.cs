@@ -172,9 +172,12 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
             }
         }
 
+        /// <summary>
+        /// A WQL string literal: backslashes and quotes escaped with a backslash
+        /// </summary>
         private static string Quote(string value)
         {
-            return "'" + value.Replace("'", "''") + "'";
+            return "'" + value.Replace("\\", "\\\\").Replace("'", "\\'") + "'";
         }
 
         /// <summary>
@@ -249,16 +252,16 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
         }
 
         /// <summary>
-        /// Saves the task sequence into the package: a new package is created in the site
+        /// Saves the task sequence into the package: a new package is created in the site. Returns the saved package.
         /// </summary>
         public static IResultObject SaveTaskSequenceToPackage(WqlConnectionManager connection, IResultObject taskSequence, IResultObject taskSequencePackage)
         {
-            RunTaskSequenceMethod(connection, "SetSequence", new Dictionary<string, object>
+            IResultObject result = RunTaskSequenceMethod(connection, "SetSequence", new Dictionary<string, object>
             {
                 { "TaskSequencePackage", taskSequencePackage },
                 { "TaskSequence", taskSequence }
             });
-            return taskSequencePackage;
+            return connection.GetInstance(result["SavedTaskSequencePackagePath"].StringValue);
         }
 
         private static IResultObject GetTaskSequence(WqlConnectionManager connection, IResultObject taskSequencePackage)

@@ -45,7 +45,12 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
         public bool IsCancelButtonVisible
         {
             get { return buttonCancel.Visible; }
-            set { buttonCancel.Visible = value; }
+            set
+            {
+                buttonCancel.Visible = value;
+                // without a Cancel button, Escape closes the dialog as OK does
+                this.CancelButton = value ? buttonCancel : buttonOk;
+            }
         }
 
         #region windows dialog component code

@@ -113,7 +113,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
             this.AcceptButton = this.buttonOk;
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.CancelButton = this.buttonOk;
+            this.CancelButton = this.buttonCancel;
             this.Controls.Add(this.webBrowser1);
             this.Controls.Add(this.buttonCancel);
             this.Controls.Add(this.buttonOk);

@@ -200,7 +200,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                             XmlNode tempParent = IntegrationKitUtilities.GetXmlNode(rootSequenceNode, "//group[@name='Step 3']");
                             if (null != tempParent)
                             {
-                                tempParent = tempParent.ReplaceChild(partitionActions, partitionParent);
+                                tempParent = partitionParent.ParentNode.ReplaceChild(partitionActions, partitionParent);
                             }
                         }
                     }
@@ -366,7 +366,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Exception occurred in FixPackageReferencesInTaskSequence():\n" + ex.InnerException);
+                MessageBox.Show("Exception occurred in FixPackageReferencesInTaskSequence():\n" + ex.Message);
                 return null;
             }
         }

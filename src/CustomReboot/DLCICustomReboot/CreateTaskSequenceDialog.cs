@@ -316,7 +316,8 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
         protected virtual void SetupCustomProperties()
         {
-            BaseRegistryKey64 = Properties.Resources.Registry_BaseRegKey;
+            // a base key that the caller gave stays
+            BaseRegistryKey64 = BaseRegistryKey64 ?? Properties.Resources.Registry_BaseRegKey;
             RebootWmiClassName = Properties.Resources.IDK_CustomReboot;
             DeploymentWmiClassName = Properties.Resources.OemDeployment_WmiClassName;
         }
@@ -526,12 +527,15 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 }
             }
 
+            // the package id of the current selection: selecting the first item clears it
+            string currentOsPackageId = selectedOsPackage;
             cmbOSPackage.SelectedText = "";
             cmbOSPackage.SelectedIndex = 0;
 
-            if (cmbOSPackage.Items.Contains(selectedOsPackage))
+            IResultObject currentOsPackage = osList.Find(package => IntegrationKitUtilities.GetROStringProperty(package, "PackageID") == currentOsPackageId);
+            if (currentOsPackage != null)
             {
-                cmbOSPackage.SelectedItem = selectedOsPackage;
+                cmbOSPackage.SelectedItem = IntegrationKitUtilities.GetROStringProperty(currentOsPackage, "Name");
             }
 
             cboBusy = false;
@@ -572,12 +576,14 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                     }
                 }
 
+                string currentConfigPackageId = selectedOsConfigPackage;
                 cmbSysprepPackage.SelectedIndex = 0;
 
                 // try to compare the selected config package id to the config packages we know about
-                if (cmbSysprepPackage.Items.Contains(selectedOsConfigPackage))
+                IResultObject currentConfigPackage = sysprepList.Find(package => IntegrationKitUtilities.GetROStringProperty(package, "PackageID") == currentConfigPackageId);
+                if (currentConfigPackage != null)
                 {
-                    cmbSysprepPackage.SelectedItem = selectedOsConfigPackage;
+                    cmbSysprepPackage.SelectedItem = IntegrationKitUtilities.GetROStringProperty(currentConfigPackage, "Name");
                 }
 
                 cboBusy = false;
@@ -692,8 +698,8 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 if (string.IsNullOrEmpty(configXmlFileName))
                 {
                     // get the XML config file name from the registry
-                    MessageBox.Show("LoadOemConfigXml: " + Properties.Resources.LoadXmlDocument_ConfigXmlKeyNotFound,
-                        baseRegKey + @"\" + Properties.Resources.Registry_XMLConfigurationFile);
+                    MessageBox.Show(string.Format("LoadOemConfigXml: " + Properties.Resources.LoadXmlDocument_ConfigXmlKeyNotFound,
+                        baseRegKey + @"\" + Properties.Resources.Registry_XMLConfigurationFile));
 
                     return null;
                 }
@@ -920,14 +926,15 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                     {
                         itemName = IntegrationKitUtilities.GetXmlNodeValue(config, ".//ActionName");
 
-                        if (itemAttribute.IndexOf(itemName, 0, StringComparison.OrdinalIgnoreCase) > 0)
+                        if (itemAttribute.IndexOf(itemName, 0, StringComparison.OrdinalIgnoreCase) >= 0)
                         {
                             displayName = IntegrationKitUtilities.GetXmlNodeValue(config, ".//DisplayName");
                             break;
                         }
                     }
 
-                    if (!string.IsNullOrEmpty(displayName))
+                    // without a selection of items (null) every step stays
+                    if (!string.IsNullOrEmpty(displayName) && checkedOemItems != null)
                     {
                         foreach (object checkedItem in checkedOemItems)
                         {
@@ -1324,7 +1331,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
                 // store the result object in the combo box's tag field
                 cmbOSPackage.Tag = osList[selectedItemIndex];
-                selectedOsPackage = IntegrationKitUtilities.GetComboBoxControlValue(cmbOSPackage);
+                selectedOsPackage = GetSelectedPackageId(cmbOSPackage);
             }
             else
             {
@@ -1347,7 +1354,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
                 // store the result object in the combo box's tag field
                 cmbSysprepPackage.Tag = sysprepList[selectedItemIndex];
-                selectedOsConfigPackage = IntegrationKitUtilities.GetComboBoxControlValue(cmbSysprepPackage);
+                selectedOsConfigPackage = GetSelectedPackageId(cmbSysprepPackage);
             }
             else
             {
@@ -1385,6 +1392,12 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                     {
                         // yes, go ahead and load the full template with the LC steps
                         templateXml = AddTorritixLCTemplate();
+                    }
+
+                    if (templateXml == null)
+                    {
+                        MessageBox.Show("An error occurred in CreateTaskSequenceTemplate(): TemplateXml was null.");
+                        return;
                     }
 
                     // write the site server name into the template

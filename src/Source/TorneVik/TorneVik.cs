@@ -1197,9 +1197,11 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 {
                     foreach (IResultObject step in steps)
                     {
-                        // Try to get the username and password
-                        account = IntegrationKitUtilities.GetROStringProperty(step, "UserAccount");
-                        password = IntegrationKitUtilities.GetROStringProperty(step, "UserPassword");
+                        // Try to get the username and password, keeping what an earlier step gave
+                        string stepAccount = IntegrationKitUtilities.GetROStringProperty(step, "UserAccount");
+                        string stepPassword = IntegrationKitUtilities.GetROStringProperty(step, "UserPassword");
+                        account = string.IsNullOrEmpty(stepAccount) ? account : stepAccount;
+                        password = string.IsNullOrEmpty(stepPassword) ? password : stepPassword;
 
                         // Stop looking if we have both pieces of info
                         if (!string.IsNullOrEmpty(account) && !string.IsNullOrEmpty(password))
@@ -1447,7 +1449,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
             }
 
             ValidatePwd();
-            if (isValidAccount)
+            if (isValidAccount && isValidPwd)
             {
                 textBoxPwd2.Enabled = false;
                 SetMyDirtyFlag(true);
@@ -1456,7 +1458,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
         private void textBoxName_TextChanged(object sender, EventArgs e)
         {
-            if (textBoxName.Text != null)
+            if (!string.IsNullOrEmpty(textBoxName.Text))
             {
                 tsnameErrorProvider.SetError(textBoxName, "");
                 SetMyDirtyFlag(true);
