@@ -92,14 +92,14 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                 case "SetSequence":
                     // the package is saved as the site holds it (found by its PackageID, else new), not in the caller's object
                     IResultObject package = (IResultObject)inParams["TaskSequencePackage"];
-                    IResultObject target = GetInstance(package.ObjectClass + ".PackageID=\"" + package["PackageID"].StringValue + "\"") ?? CreateInstance(package.ObjectClass);
+                    IResultObject target = GetInstance(PackagePath(package)) ?? CreateInstance(package.ObjectClass);
                     foreach (KeyValuePair<string, object> property in package.PropertyList.ToList())
                     {
                         target.PropertyList[property.Key] = property.Value;
                     }
                     target["Sequence"].StringValue = TaskSequenceXml.Export((IResultObject)inParams["TaskSequence"]);
                     target.Put();
-                    outParams["SavedTaskSequencePackagePath"].StringValue = target.ObjectClass + ".PackageID=\"" + target["PackageID"].StringValue + "\"";
+                    outParams["SavedTaskSequencePackagePath"].StringValue = PackagePath(target);
                     break;
                 case "ExportXml":
                     outParams["ReturnValue"].StringValue = TaskSequenceXml.Export((IResultObject)inParams["TaskSequence"]);
@@ -108,6 +108,11 @@ namespace Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine
                     throw new SmsException("Method not supported: " + className + "." + methodName);
             }
             return outParams;
+        }
+
+        private static string PackagePath(IResultObject package)
+        {
+            return package.ObjectClass + ".PackageID=\"" + package["PackageID"].StringValue + "\"";
         }
 
         /// <summary>The instance at a WMI object path Class.Key="value", or null.</summary>
