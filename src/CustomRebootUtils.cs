@@ -155,25 +155,25 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 }
 
                 XmlNode groupStep = null;
-                XmlNode group1 = null;
+                XmlNode importedNode = null;
 
                 foreach (XmlNode defaultStepOrGroup in customRebootTsSteps)
                 {
-                    group1 = currentTaskSequenceXml.ImportNode(defaultStepOrGroup, true);
-                    if (null == group1)
+                    importedNode = currentTaskSequenceXml.ImportNode(defaultStepOrGroup, true);
+                    if (null == importedNode)
                     {
                         return null;
                     }
 
-                    string stepId = IntegrationKitUtilities.GetXmlAttribute(group1, "name");
+                    string stepName = IntegrationKitUtilities.GetXmlAttribute(importedNode, "name");
 
-                    if (!string.IsNullOrEmpty(stepId) && (0 == string.Compare(stepId, Properties.Resources.Text_DeployOperatingSystemGroup, StringComparison.CurrentCultureIgnoreCase)))
+                    if (!string.IsNullOrEmpty(stepName) && (0 == string.Compare(stepName, Properties.Resources.Text_DeployOperatingSystemGroup, StringComparison.CurrentCultureIgnoreCase)))
                     {
-                        groupStep = group1;
+                        groupStep = importedNode;
                     }
 
                     // Append to the end of the current xml document.
-                    rootSequenceNode.AppendChild(group1);
+                    rootSequenceNode.AppendChild(importedNode);
                 }
 
                 // if steps are any non-default groups in the preselected task sequence, then re-place them
@@ -184,7 +184,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                         return null;
                     }
 
-                    // copy those nodes into group1 in the customRebootTsSteps
+                    // copy those nodes into the Deploy Operating System group (groupStep) of the customRebootTsSteps
                     foreach (XmlNode node in siblingCustomNodes)
                     {
                         groupStep.InsertBefore(node, groupStep.LastChild);
@@ -194,13 +194,13 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                     if (null != partitionActions)
                     {
                         // Remove modeled partitioning from 'Step 3' and replace it with the partitioning from 'Deploy Operating System'
-                        XmlNode partitionParent = IntegrationKitUtilities.GetXmlNode(rootSequenceNode, "//group[@name='Step 3']//step[@type='SMS_TaskSequence_PartitionDiskAction']");
-                        if (null != partitionParent)
+                        XmlNode modeledPartitionAction = IntegrationKitUtilities.GetXmlNode(rootSequenceNode, "//group[@name='Step 3']//step[@type='SMS_TaskSequence_PartitionDiskAction']");
+                        if (null != modeledPartitionAction)
                         {
                             XmlNode tempParent = IntegrationKitUtilities.GetXmlNode(rootSequenceNode, "//group[@name='Step 3']");
                             if (null != tempParent)
                             {
-                                tempParent = partitionParent.ParentNode.ReplaceChild(partitionActions, partitionParent);
+                                tempParent = modeledPartitionAction.ParentNode.ReplaceChild(partitionActions, modeledPartitionAction);
                             }
                         }
                     }
@@ -292,7 +292,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
         /// <returns>XML Data Document with the fixed task sequence XML.</returns>
         public static XmlDataDocument FixPackageReferencesInTaskSequence(ConnectionManagerBase connection, XmlDocument taskSequenceXml, XmlDocument configXml)
         {
-            XmlDataDocument doc3 = new XmlDataDocument();
+            XmlDataDocument fixedTaskSequenceXml = new XmlDataDocument();
             try
             {
                 if (connection == null)
@@ -359,10 +359,10 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 if (!string.IsNullOrEmpty(stringedTS))
                 {
                     taskSequenceXml.RemoveAll();
-                    doc3.XmlResolver = null;
-                    doc3.LoadXml(stringedTS);
+                    fixedTaskSequenceXml.XmlResolver = null;
+                    fixedTaskSequenceXml.LoadXml(stringedTS);
                 }
-                return doc3;
+                return fixedTaskSequenceXml;
             }
             catch (Exception ex)
             {
@@ -384,7 +384,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
             if (xmlNode != null)
             {
                 string packageName = IntegrationKitUtilities.GetXmlAttribute(xmlNode, "Title");
-                IntegrationKitUtilities.PackageType packageType = (IntegrationKitUtilities.PackageType)0;
+                IntegrationKitUtilities.PackageType packageType = IntegrationKitUtilities.PackageType.Regular;
                 try
                 {
                     packageType = (IntegrationKitUtilities.PackageType)Enum.Parse(typeof(IntegrationKitUtilities.PackageType), IntegrationKitUtilities.GetXmlAttribute(xmlNode, "PackageType"));
@@ -543,33 +543,33 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
 
             try
             {
-                IResultObject obj1 = conn.CreateEmbeddedObjectInstance(wmiClassName);
-                if ((obj1 == null) || (string.Compare(obj1.ObjectClass, wmiClassName, StringComparison.OrdinalIgnoreCase) != 0))
+                IResultObject rebootAction = conn.CreateEmbeddedObjectInstance(wmiClassName);
+                if ((rebootAction == null) || (string.Compare(rebootAction.ObjectClass, wmiClassName, StringComparison.OrdinalIgnoreCase) != 0))
                 {
                     MessageBox.Show("Failed to create Reboot action in Task Sequence\n");
                     return null;
                 }
 
-                obj1["PackageID"].StringValue = packageId;
-                obj1["Name"].StringValue = Properties.Resources.DefaultDisplay_CustomRebootAction;
-                obj1["Description"].StringValue = Properties.Resources.CRA_RebootStepDescription;
-                obj1["Enabled"].BooleanValue = true;
-                obj1["ContinueOnError"].BooleanValue = false;
-                obj1["SupportedEnvironment"].StringValue = "WinPEandFullOS";
-                obj1["Timeout"].IntegerValue = 300;
-                obj1["AlreadyApplied"].BooleanValue = true;
-                obj1["AlreadySetGroups"].BooleanValue = true;
-                obj1["ChkMessage"].BooleanValue = false;
-                obj1["Message"].StringValue = "";
-                obj1["MessageTimeout"].StringValue = "0";
-                obj1["StepType"].StringValue = Properties.Resources.CRA_StepTypeReboot;
-                obj1["WillReboot"].BooleanValue = true;
-                obj1["StepNumber"].IntegerValue = 0;
-                obj1["WillRunFromPxe"].BooleanValue = true;
-                obj1["UserAccount"].StringValue = "";
-                obj1["UserPassword"].StringValue = "";
+                rebootAction["PackageID"].StringValue = packageId;
+                rebootAction["Name"].StringValue = Properties.Resources.DefaultDisplay_CustomRebootAction;
+                rebootAction["Description"].StringValue = Properties.Resources.CRA_RebootStepDescription;
+                rebootAction["Enabled"].BooleanValue = true;
+                rebootAction["ContinueOnError"].BooleanValue = false;
+                rebootAction["SupportedEnvironment"].StringValue = "WinPEandFullOS";
+                rebootAction["Timeout"].IntegerValue = 300;
+                rebootAction["AlreadyApplied"].BooleanValue = true;
+                rebootAction["AlreadySetGroups"].BooleanValue = true;
+                rebootAction["ChkMessage"].BooleanValue = false;
+                rebootAction["Message"].StringValue = "";
+                rebootAction["MessageTimeout"].StringValue = "0";
+                rebootAction["StepType"].StringValue = Properties.Resources.CRA_StepTypeReboot;
+                rebootAction["WillReboot"].BooleanValue = true;
+                rebootAction["StepNumber"].IntegerValue = 0;
+                rebootAction["WillRunFromPxe"].BooleanValue = true;
+                rebootAction["UserAccount"].StringValue = "";
+                rebootAction["UserPassword"].StringValue = "";
 
-                return obj1;
+                return rebootAction;
             }
             catch (Exception ex)
             {
