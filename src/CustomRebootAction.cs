@@ -542,7 +542,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                     rebootPackageID = CustomRebootUtils.GetPackageIdFromReplacementString(
                         connection,
                         configXml,
-                        "XXX00001");
+                        CustomRebootUtils.DUMMY_REBOOT_PACKAGE_ID);
                 }
                 InsertAdditionalRebootAction();
 
@@ -596,7 +596,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                     rebootPackageID = CustomRebootUtils.GetPackageIdFromReplacementString(
                         connection,
                         configXml,
-                        "XXX00001");
+                        CustomRebootUtils.DUMMY_REBOOT_PACKAGE_ID);
                 }
 
                 IResultObject rebootAction = RebootUtils.CreateRebootAction(connection,
