@@ -133,7 +133,7 @@ namespace CustomReboot.Tests
         {
             WqlConnectionManager connection = Site.Connect();
             string packageId = Site.AddRebootSequence(connection, "Rebooting", "");
-            Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\TorneVik\CustomReboot", "DefaultPackageName", "Missing Package");
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + InstallKey, "DefaultPackageName", "Missing Package");
             using (Dialogs dialogs = new Dialogs())
             {
                 Host.OpenEditor(connection, packageId, "Reset Reboot Step").Dispose();
