@@ -197,11 +197,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                         XmlNode modeledPartitionAction = IntegrationKitUtilities.GetXmlNode(rootSequenceNode, "//group[@name='Step 3']//step[@type='SMS_TaskSequence_PartitionDiskAction']");
                         if (null != modeledPartitionAction)
                         {
-                            XmlNode tempParent = IntegrationKitUtilities.GetXmlNode(rootSequenceNode, "//group[@name='Step 3']");
-                            if (null != tempParent)
-                            {
-                                tempParent = modeledPartitionAction.ParentNode.ReplaceChild(partitionActions, modeledPartitionAction);
-                            }
+                            modeledPartitionAction.ParentNode.ReplaceChild(partitionActions, modeledPartitionAction);
                         }
                     }
                 }
