@@ -532,11 +532,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
             cmbOSPackage.SelectedText = "";
             cmbOSPackage.SelectedIndex = 0;
 
-            IResultObject currentOsPackage = osList.Find(package => IntegrationKitUtilities.GetROStringProperty(package, "PackageID") == currentOsPackageId);
-            if (currentOsPackage != null)
-            {
-                cmbOSPackage.SelectedItem = IntegrationKitUtilities.GetROStringProperty(currentOsPackage, "Name");
-            }
+            SelectPackageById(cmbOSPackage, osList, currentOsPackageId);
 
             cboBusy = false;
         }
@@ -580,11 +576,7 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
                 cmbSysprepPackage.SelectedIndex = 0;
 
                 // try to compare the selected config package id to the config packages we know about
-                IResultObject currentConfigPackage = sysprepList.Find(package => IntegrationKitUtilities.GetROStringProperty(package, "PackageID") == currentConfigPackageId);
-                if (currentConfigPackage != null)
-                {
-                    cmbSysprepPackage.SelectedItem = IntegrationKitUtilities.GetROStringProperty(currentConfigPackage, "Name");
-                }
+                SelectPackageById(cmbSysprepPackage, sysprepList, currentConfigPackageId);
 
                 cboBusy = false;
             }
@@ -1148,6 +1140,18 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.CustomRebo
             }
 
             return packageId;
+        }
+
+        /// <summary>
+        /// Select the name of the package with the given unique ID in the combo box, if the list holds it
+        /// </summary>
+        private static void SelectPackageById(ComboBox combo, List<IResultObject> packages, string packageId)
+        {
+            IResultObject package = packages.Find(item => IntegrationKitUtilities.GetROStringProperty(item, "PackageID") == packageId);
+            if (package != null)
+            {
+                combo.SelectedItem = IntegrationKitUtilities.GetROStringProperty(package, "Name");
+            }
         }
 
         /// <summary>
